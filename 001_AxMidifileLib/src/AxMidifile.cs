@@ -18,14 +18,14 @@ namespace AxMidifileLib {
     public class AxMidifile : AxHost {
         
         /// <summary>
-        /// Assigned only in AttachInterfaces. If the object from GetOcx does not implement
+        /// Assigned in AttachInterfaces (under Mono, in the constructor). If the object from GetOcx does not implement
         /// _DMidifile, the cast exception is swallowed and this stays null. The form still loads,
         /// but every guarded member then throws.
         /// </summary>
         private MidifileLib._DMidifile ocx;
         
         /// <summary>
-        /// Created in CreateSink and handed to the connection point as the sink for
+        /// Created in CreateSink (under Mono, in the constructor) and handed to the connection point as the sink for
         /// _DMidifileEvents. It is kept here for as long as that connection exists.
         /// </summary>
         private AxMidifileEventMulticaster eventMulticaster;
@@ -52,6 +52,14 @@ namespace AxMidifileLib {
             // Routes the designer's About verb to AboutBox. That call needs ocx, so it throws if
             // the control is not attached yet.
             SetAboutBoxDelegate(new AxHost.AboutBoxDelegate(AboutBox));
+            // Mono's AxHost creates no ActiveX control: the managed MidifileClass takes its place,
+            // raising its events straight on eventMulticaster instead of through a connection point.
+            if (Type.GetType("Mono.Runtime") != null) {
+                MidifileLib.MidifileClass control = new MidifileLib.MidifileClass();
+                this.eventMulticaster = new AxMidifileEventMulticaster(this);
+                control.Error += new MidifileLib._DMidifileEvents_ErrorEventHandler(this.eventMulticaster.Error);
+                this.ocx = control;
+            }
         }
         
         /// <summary>
@@ -518,7 +526,7 @@ namespace AxMidifileLib {
                 // PropsValid reports false. This lets Enabled be read during designer load and
                 // before attach.
                 if (((this.ocx != null) 
-                            && this.PropsValid())) {
+                            && (this.ocx is MidifileLib.MidifileClass || this.PropsValid()))) {
                     return this.ocx.Enabled;
                 }
                 return base.Enabled;
@@ -773,7 +781,7 @@ namespace AxMidifileLib {
         }
         
         /// <summary>
-        /// AxHost calls this once the COM object exists. It is the only place ocx is assigned, and
+        /// AxHost calls this once the COM object exists. It is where ocx is assigned outside Mono, and
         /// a failed cast leaves ocx null.
         /// </summary>
         protected override void AttachInterfaces() {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Threading;
 using System.Runtime.InteropServices;
+using RingTonEditor.Library.MusicClass.MusicFile;
 
 namespace RingTonEditor.RingTone
 {
@@ -144,6 +145,9 @@ namespace RingTonEditor.RingTone
 								    "TTTT_Bak.mp3");
 							    // The cut uses the frame table that readMP3File just built from
 							    // the identical copy.
+							    if ( boolDeleteMusic )
+								    deleteMP3File( ringtoneStoreMusicDir + "TTTT_Bak0.mp3", ringtoneStoreMusicDir + strTmpFileName);
+							    else
 							    cutMP3File( ringtoneStoreMusicDir + "TTTT_Bak0.mp3", ringtoneStoreMusicDir + strTmpFileName);
 
 							    //Clean up the backup file.
@@ -165,6 +169,9 @@ namespace RingTonEditor.RingTone
 						    strTmpFileName = "TTTT.wav";
 						    // The WAV cut reads from objWaveFile, already parsed when the file was
 						    // opened or last cut, so no backup copy is needed.
+						    if ( boolDeleteMusic )
+							    deleteWaveFile(ringtoneStoreMusicDir + strTmpFileName );
+						    else
 						    cutWaveFile(ringtoneStoreMusicDir + strTmpFileName );
 						    break;
 
@@ -181,6 +188,9 @@ namespace RingTonEditor.RingTone
 							    // The MIDI cut edits the messages loaded here in the Midifile
 							    // control and saves the result to the output path.
 							    readMidiFile( ringtoneStoreMusicDir + "TTTT_Bak.mid" );
+							    if ( boolDeleteMusic )
+								    deleteMidiFile( ringtoneStoreMusicDir + strTmpFileName );
+							    else
 							    cutMidiFile( ringtoneStoreMusicDir + strTmpFileName );
 
 							    //Clean up the backup file.
