@@ -127,7 +127,7 @@ namespace RingTonEditor.Tests
                     try { ((System.Collections.ICollection)Application.OpenForms).CopyTo(forms, 0); } catch (Exception) { continue; }
                     foreach (Form form in forms)
                     {
-                        if (form == null || done.Contains(form) || form.Text != caption || !form.Visible || next >= actions.Length)
+                        if (form == null || done.Contains(form) || (form.Text != caption && form.GetType().Name != caption) || !form.Visible || next >= actions.Length)
                             continue;
                         done.Add(form);
                         FieldInfo text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -141,6 +141,18 @@ namespace RingTonEditor.Tests
             thread.IsBackground = true;
             thread.Start();
             return seen;
+        }
+
+        /// <summary>
+        /// Answers a file dialog's form with path.
+        /// </summary>
+        public static void ChooseFile(Form form, string path)
+        {
+            object dialog = typeof(CommonDialog).GetNestedType("DialogForm", BindingFlags.NonPublic).GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            FieldInfo name = typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance);
+            FieldInfo ok = typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((Control)name.GetValue(dialog)).Text = path;
+            ((Button)ok.GetValue(dialog)).PerformClick();
         }
 
         public static double Seconds(string time)
