@@ -71,8 +71,11 @@ namespace Arbingersys.Audio.Aumplib
                 {
                     int mode = 0;
                     SndFile.sf_command(output, SndFile.SFC_SET_BITRATE_MODE, ref mode, sizeof(int));
-                    // libsndfile maps a level from 0 to 1 onto 320 down to 32 kbps.
-                    double level = (320.0 - Bitrate) / (320.0 - 32.0);
+                    // libsndfile maps a level from 0 to 1 onto the highest bitrate down to the
+                    // lowest of the MPEG version that the sample rate takes.
+                    int highest = inInfo.samplerate >= 32000 ? 320 : inInfo.samplerate >= 16000 ? 160 : 64;
+                    int lowest = inInfo.samplerate >= 32000 ? 32 : 8;
+                    double level = (highest - Bitrate) / (double)(highest - lowest);
                     SndFile.sf_command(output, SndFile.SFC_SET_COMPRESSION_LEVEL, ref level, sizeof(double));
                 }
                 short[] buffer = new short[4096 * inInfo.channels];
