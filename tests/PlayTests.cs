@@ -32,6 +32,13 @@ namespace RingTonEditor.Tests
             Ui.Click(panel, "btnStopMusic");
             Assert.Equal("0 : 00.00", Ui.Text(panel, "txtBoxTime"));
             Assert.Equal(0.0, (double)Ui.Field(panel, "doubleCurrentPos"));
+
+            // Played to the end of the file, it stops there.
+            Ui.Click(panel, "btnPlayMusic");
+            object player = Ui.Field(panel, "objMusicPlayer");
+            player.GetType().GetMethod("setPosition").Invoke(player, new object[] { 4.6 });
+            Assert.True(Ui.WaitFor(() => Ui.Get(() => panel.Controls["btnPlayMusic"].Enabled), 3));
+            Assert.Equal("0 : 05.00", Ui.Text(panel, "txtBoxTime"));
             Ui.Close(form);
         }
 

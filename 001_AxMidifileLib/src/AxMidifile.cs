@@ -18,15 +18,15 @@ namespace AxMidifileLib {
     public class AxMidifile : AxHost {
         
         /// <summary>
-        /// Assigned in AttachInterfaces (under Mono, in the constructor). If the object from GetOcx does not implement
-        /// _DMidifile, the cast exception is swallowed and this stays null. The form still loads,
+        /// Assigned in AttachInterfaces (under Mono, in the constructor). If the object from GetOcx
+        /// does not implement _DMidifile, the cast exception is swallowed and this stays null. The form still loads,
         /// but every guarded member then throws.
         /// </summary>
         private MidifileLib._DMidifile ocx;
         
         /// <summary>
-        /// Created in CreateSink (under Mono, in the constructor) and handed to the connection point as the sink for
-        /// _DMidifileEvents. It is kept here for as long as that connection exists.
+        /// Created in CreateSink (under Mono, in the constructor) and handed to the connection point
+        /// as the sink for _DMidifileEvents. It is kept here for as long as that connection exists.
         /// </summary>
         private AxMidifileEventMulticaster eventMulticaster;
         

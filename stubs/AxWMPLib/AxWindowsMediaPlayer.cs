@@ -46,6 +46,14 @@ namespace AxWMPLib
             }
         }
 
+        /// <summary>
+        /// 1 stopped, 2 paused, 3 playing, 8 ended (the file played to its end).
+        /// </summary>
+        public int playState
+        {
+            get { return Ctlcontrols.state; }
+        }
+
         public WMPMedia currentMedia
         {
             get { return url.Length == 0 ? null : new WMPMedia(duration); }
@@ -94,6 +102,7 @@ namespace AxWMPLib
             private readonly AxWindowsMediaPlayer player;
             private readonly Stopwatch clock = new Stopwatch();
             private double startPosition;
+            internal int state = 1;
 
             public WMPControls(AxWindowsMediaPlayer player)
             {
@@ -103,19 +112,24 @@ namespace AxWMPLib
             public void play()
             {
                 if (player.duration > 0)
+                {
                     clock.Start();
+                    state = 3;
+                }
             }
 
             public void pause()
             {
                 startPosition = currentPosition;
                 clock.Reset();
+                state = 2;
             }
 
             public void stop()
             {
                 clock.Reset();
                 startPosition = 0;
+                state = 1;
             }
 
             /// <summary>
@@ -129,6 +143,7 @@ namespace AxWMPLib
                     if (position < player.duration)
                         return position;
                     stop();
+                    state = 8;
                     return 0;
                 }
                 set

@@ -91,7 +91,8 @@ namespace RingTonEditor.RingTone
         #region threadStartCutMusic()
         /// <summary>
         /// Keeps only the range between the start and stop cut and writes it to TTTT.mp3, TTTT.wav
-        /// or TTTT.mid in ringtoneStoreMusicDir, then reopens that file.
+        /// or TTTT.mid in ringtoneStoreMusicDir, then reopens that file. For a delete
+        /// (boolDeleteMusic) it removes the range instead.
         /// </summary>
         private void threadStartCutMusic()
         {

@@ -38,9 +38,16 @@ namespace RingTonEditor.Library.MusicClass
             objMediaPlayer.Ctlcontrols.currentPosition = seconds;
         }
 
+        /// <summary>
+        /// At the end of the file the control stops and rewinds; the position is then the end.
+        /// </summary>
         public double CurrentPosition
         {
-            get { return objMediaPlayer.Ctlcontrols.currentPosition; }
+            get
+            {
+                double position = objMediaPlayer.Ctlcontrols.currentPosition;
+                return objMediaPlayer.playState == 8 ? Duration : position;
+            }
         }
 
         public double Duration
