@@ -33,6 +33,7 @@ namespace RingTonEditor.Tests
             {
                 form = new Form { Text = "test host", ShowInTaskbar = false };
                 form.Shown += delegate { ready.Set(); };
+                Application.ThreadException += (sender, e) => Console.WriteLine("UI thread: " + e.Exception);
                 Application.Run(form);
             });
             thread.IsBackground = true;

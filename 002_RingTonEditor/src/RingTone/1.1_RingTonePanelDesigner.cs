@@ -18,14 +18,14 @@ namespace RingTonEditor.RingTone
     {
         private System.ComponentModel.IContainer components;
 
-        private TextBox txtBoxOriginalFile;
-        private TextBox txtBoxFile;
-        private TextBox txtBoxDuration;
-        private TextBox txtBoxTime;
-        private TextBox txtBoxStartCut;
-        private TextBox txtBoxStopCut;
-        private PictureBox picBoxWave;
-        private PictureBox picBoxTimeLine;
+        private RingToneTextBox txtBoxOriginalFile;
+        private RingToneTextBox txtBoxFile;
+        private RingToneTextBox txtBoxDuration;
+        private RingToneTextBox txtBoxTime;
+        private RingToneTextBox txtBoxStartCut;
+        private RingToneTextBox txtBoxStopCut;
+        private RingTonePictureBox picBoxWave;
+        private RingTonePictureBox picBoxTimeLine;
         private RingToneButton btnOpenFile;
         private RingToneButton btnPlayMusic;
         private RingToneButton btnPauseMusic;
@@ -141,9 +141,9 @@ namespace RingTonEditor.RingTone
             return button;
         }
 
-        private TextBox newTextBox(string name, int x, int y, int width)
+        private RingToneTextBox newTextBox(string name, int x, int y, int width)
         {
-            TextBox textBox = new TextBox();
+            RingToneTextBox textBox = new RingToneTextBox();
             textBox.Name = name;
             textBox.Location = new Point(x, y);
             textBox.Size = new Size(width, 22);
@@ -161,7 +161,7 @@ namespace RingTonEditor.RingTone
             this.txtBoxFile = newTextBox("txtBoxFile", 96, 38, 436);
             this.txtBoxDuration = newTextBox("txtBoxDuration", 540, 38, 92);
 
-            this.picBoxTimeLine = new PictureBox();
+            this.picBoxTimeLine = new RingTonePictureBox();
             this.picBoxTimeLine.Name = "picBoxTimeLine";
             this.picBoxTimeLine.Location = new Point(16, 68);
             this.picBoxTimeLine.Size = new Size(608, 22);
@@ -169,7 +169,7 @@ namespace RingTonEditor.RingTone
             this.picBoxTimeLine.Paint += new PaintEventHandler(this.picBoxTimeLine_Paint);
             this.Controls.Add(this.picBoxTimeLine);
 
-            this.picBoxWave = new PictureBox();
+            this.picBoxWave = new RingTonePictureBox();
             this.picBoxWave.Name = "picBoxWave";
             this.picBoxWave.Location = new Point(16, 92);
             this.picBoxWave.Size = new Size(608, 128);

@@ -8,10 +8,20 @@ namespace RingTonEditor.RingTone
     /// </summary>
     public class RingToneButton : Button
     {
+        /// <summary>
+        /// Set from the panel's worker threads too; under Mono the change is handed to the UI
+        /// thread, whose drawing it would race.
+        /// </summary>
         public bool EnableBtn
         {
             get { return Enabled; }
-            set { Enabled = value; }
+            set
+            {
+                if (InvokeRequired)
+                    BeginInvoke(new MethodInvoker(delegate { Enabled = value; }));
+                else
+                    Enabled = value;
+            }
         }
 
         public void setImage(Bitmap image)

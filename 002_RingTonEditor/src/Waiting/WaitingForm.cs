@@ -10,6 +10,8 @@ namespace RingTonEditor.Waiting
 	{
 		private Label label1;
 
+		private readonly System.Threading.Thread ownerThread = System.Threading.Thread.CurrentThread;
+
 		public WaitingForm()
 		{
 			InitializeComponent();
@@ -42,8 +44,11 @@ namespace RingTonEditor.Waiting
 		/// </summary>
 		protected override void SetVisibleCore(bool value)
 		{
-			if (InvokeRequired)
+			if (System.Threading.Thread.CurrentThread != ownerThread)
 			{
+				// Visible may turn true before the window exists.
+				while (!IsHandleCreated)
+					System.Threading.Thread.Sleep(10);
 				BeginInvoke(new MethodInvoker(delegate { SetVisibleCore(value); }));
 				return;
 			}
