@@ -44,12 +44,18 @@ namespace RingTonEditor.Tests
 
         public static void Run(Action action)
         {
-            host.Invoke(action);
+            Get<object>(delegate () { action(); return null; });
         }
 
+        /// <summary>
+        /// Runs func on the UI thread; a dialog left unanswered fails the test after a minute.
+        /// </summary>
         public static T Get<T>(Func<T> func)
         {
-            return (T)host.Invoke(func);
+            IAsyncResult result = host.BeginInvoke(func);
+            if (!result.AsyncWaitHandle.WaitOne(60000))
+                throw new TimeoutException("The UI thread did not return: an unanswered dialog?");
+            return (T)host.EndInvoke(result);
         }
 
         public static object Field(object owner, string name)
