@@ -13,14 +13,14 @@ namespace RingTonEditor.RingTone
 
         public override string Text
         {
-            get { return strText; }
+            get { return InvokeRequired ? strText : base.Text; }
             set
             {
                 strText = value ?? string.Empty;
                 if (InvokeRequired)
                     BeginInvoke(new MethodInvoker(delegate { base.Text = strText; }));
                 else
-                    base.Text = strText;
+                    base.Text = value;
             }
         }
 
