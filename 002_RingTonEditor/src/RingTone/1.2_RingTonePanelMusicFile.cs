@@ -288,7 +288,7 @@ namespace RingTonEditor.RingTone
 
         private void RingTonePanel_DragOver(object sender, DragEventArgs e)
         {
-            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop) ? DragDropEffects.Copy : DragDropEffects.None;
+            RingTonePanel_DragEnter(sender, e);
         }
 
         private void RingTonePanel_DragLeave(object sender, EventArgs e)

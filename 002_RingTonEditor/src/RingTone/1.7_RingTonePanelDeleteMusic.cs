@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using RingTonEditor.Library.MusicClass.MusicFile;
 
 namespace RingTonEditor.RingTone
 {
@@ -154,7 +155,7 @@ namespace RingTonEditor.RingTone
                     double ticks = 0, keptTicks = 0;
                     for (int noteNo = 1; noteNo < midiTrack[trackNo].mMidiNote.Length; noteNo++)
                     {
-                        RingTonEditor.Library.MusicClass.MusicFile.MidiNote note = midiTrack[trackNo].mMidiNote[noteNo];
+                        MidiNote note = midiTrack[trackNo].mMidiNote[noteNo];
                         ticks += Math.Max(0, note.deltaTime);
                         objAxMidifile.TrackNumber = (short)trackNo;
                         objAxMidifile.MessageNumber = noteNo - msgCounter;
