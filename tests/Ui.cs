@@ -141,13 +141,32 @@ namespace RingTonEditor.Tests
                         lock (seen)
                             seen.Add(text == null ? form.GetType().Name : (string)text.GetValue(form));
                         Action<Form> action = actions[next++];
-                        form.BeginInvoke(new MethodInvoker(delegate { action(form); }));
+                        form.BeginInvoke(new MethodInvoker(delegate
+                        {
+                            // No click or key reaches a disabled window: it is listed as such, then
+                            // closed so that the later tests can run.
+                            if (!TakesInput(form))
+                                lock (seen)
+                                    seen.Add("disabled " + form.Text);
+                            action(form);
+                        }));
                     }
                 }
             });
             thread.IsBackground = true;
             thread.Start();
             return seen;
+        }
+
+        /// <summary>
+        /// Whether a window takes clicks and keys: Mono's modal loop disables the windows open
+        /// before it in their Hwnd, not in Form.Enabled.
+        /// </summary>
+        private static bool TakesInput(Form form)
+        {
+            Type hwnd = typeof(Form).Assembly.GetType("System.Windows.Forms.Hwnd");
+            object window = hwnd.GetMethod("ObjectFromHandle").Invoke(null, new object[] { form.Handle });
+            return (bool)hwnd.GetProperty("Enabled").GetValue(window);
         }
 
         /// <summary>

@@ -104,6 +104,10 @@ namespace RingTonEditor.RingTone
                     }
                     else
                     {
+                        // A modal loop disables the forms already open: the warning waits for the
+                        // waiting dialog's, or no click or key would reach it.
+                        while( !objWaiting.Visible )
+                            System.Threading.Thread.Sleep(Global.WAITINGSLEEP);
                         MessageBox.Show(Global.Text_FormatNotSupported, Global.Text_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         Global.boolCanShowRingTonePanel = false;
                     }
@@ -121,7 +125,9 @@ namespace RingTonEditor.RingTone
                 catch (Exception ex)
                 {
                     // Any failure in opening, copying or parsing is reported to the user as an
-                    // unsupported format.
+                    // unsupported format; the warning too waits for the waiting dialog's modal loop.
+                    while( !objWaiting.Visible )
+                        System.Threading.Thread.Sleep(Global.WAITINGSLEEP);
                     MessageBox.Show(Global.Text_FormatNotSupported, Global.Text_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     Global.boolCanShowRingTonePanel = false;
 
