@@ -1,4 +1,5 @@
 using System.IO;
+using RingTonEditor.Library.MusicClass.MusicFile;
 using RingTonEditor.Main;
 using RingTonEditor.RingTone;
 using Xunit;
@@ -48,10 +49,26 @@ namespace RingTonEditor.Tests
             Assert.InRange(Ui.Seconds(Ui.Text(panel, "txtBoxDuration")), 1.9, 2.1);
             if (type == "mid")
                 Assert.Equal("61 62 63", Notes(cut));
+            if (type == "mp3")
+            {
+                // Whole frames of about 0.026 s: from frame 38 (1 s) through frame 115 (3 s).
+                MP3File frames = new MP3File();
+                frames.readMP3HeaderBytes(File(type));
+                Assert.Equal(frames.Position(116) - frames.Position(38), new FileInfo(cut).Length);
+            }
 
             Ui.Click(panel, "btnStopMusic");
-            Ui.Select(panel, 0, 400);
+            // To 1.31 s: an odd sample index in the stereo WAV.
+            Ui.Select(panel, 0, 399);
             Ui.Click(panel, "btnCutMusic");
+            if (type == "wav")
+            {
+                // The header gives the new file's sizes, in whole stereo frames.
+                byte[] wav = System.IO.File.ReadAllBytes(Ui.Text(panel, "txtBoxFile"));
+                Assert.Equal(wav.Length - 8, System.BitConverter.ToInt32(wav, 4));
+                Assert.Equal(wav.Length - 44, System.BitConverter.ToInt32(wav, 40));
+                Assert.Equal(0, wav.Length % 4);
+            }
             // A MIDI cut ends at its last message: the note off at 1 s.
             Assert.InRange(Ui.Seconds(Ui.Text(panel, "txtBoxDuration")), type == "mid" ? 1.0 : 1.25, 1.4);
             Assert.Equal(File(type) + "*", Ui.Text(panel, "txtBoxOriginalFile"));

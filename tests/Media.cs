@@ -40,9 +40,10 @@ namespace RingTonEditor.Tests
 
         /// <summary>
         /// A format 1 file: a tempo track (500000 us a quarter) and a track of five notes, one a
-        /// second, at 480 ticks a quarter note: five seconds long.
+        /// second, at 480 ticks a quarter note (or a division of 960 ticks a second, such as
+        /// 0xE828: 24 frames of 40 ticks): five seconds long.
         /// </summary>
-        public static string Midi(string name = "five.mid")
+        public static string Midi(string name = "five.mid", int division = 0x01E0)
         {
             string path = Path.Combine(Ui.Dir, name);
             MemoryStream tempo = new MemoryStream(new byte[] { 0, 0xFF, 0x51, 3, 0x07, 0xA1, 0x20, 0, 0xFF, 0x2F, 0 });
@@ -54,7 +55,7 @@ namespace RingTonEditor.Tests
             notes.Write(new byte[] { 0, 0xFF, 0x2F, 0 }, 0, 4);
             MemoryStream file = new MemoryStream();
             file.Write(Encoding.ASCII.GetBytes("MThd"), 0, 4);
-            file.Write(new byte[] { 0, 0, 0, 6, 0, 1, 0, 2, 0x01, 0xE0 }, 0, 10);
+            file.Write(new byte[] { 0, 0, 0, 6, 0, 1, 0, 2, (byte)(division >> 8), (byte)division }, 0, 10);
             foreach (MemoryStream track in new[] { tempo, notes })
             {
                 file.Write(Encoding.ASCII.GetBytes("MTrk"), 0, 4);

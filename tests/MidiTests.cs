@@ -100,10 +100,12 @@ namespace RingTonEditor.Tests
             Ui.Run(() => midi.Dispose());
         }
 
-        [Fact]
-        public void The_editor_reads_the_midi_messages_with_their_times()
+        [Theory]
+        [InlineData("five.mid", 0x01E0)]
+        [InlineData("smpte.mid", 0xE828)]
+        public void The_editor_reads_the_midi_messages_with_their_times(string name, int division)
         {
-            MainForm form = Ui.Open(Media.Midi());
+            MainForm form = Ui.Open(Media.Midi(name, division));
             RingTonePanel panel = OpenTests.Opened(form);
             MidiTrack[] tracks = (MidiTrack[])Ui.Field(panel, "midiTrack");
             Assert.Equal(3, tracks.Length);

@@ -295,9 +295,9 @@ namespace RingTonEditor.RingTone
                 string [] arrTime1 = txtBoxStopCut.Text.Trim().Split(':');
                 double stopCut   = int.Parse(arrTime1[0])*60 + double.Parse(arrTime1[1]);
 
-                //Set start & stop position
-                int intStartPos = (int)(startCut * objWaveFile.Format.AverageBytesPerSec * 8 / objWaveFile.Format.BitsPerSample );
-                int intStopPos  = (int)(stopCut * objWaveFile.Format.AverageBytesPerSec * 8 / objWaveFile.Format.BitsPerSample );
+                //Set start & stop position, on whole sample frames so the channels stay in order
+                int intStartPos = (int)(startCut * objWaveFile.Format.AverageBytesPerSec * 8 / objWaveFile.Format.BitsPerSample ) / objWaveFile.Format.Channels * objWaveFile.Format.Channels;
+                int intStopPos  = (int)(stopCut * objWaveFile.Format.AverageBytesPerSec * 8 / objWaveFile.Format.BitsPerSample ) / objWaveFile.Format.Channels * objWaveFile.Format.Channels;
 
                 //Set pointer at begining to skip 16-bit problem at first WAV.
                 intStartPos = (txtBoxStartCut.Text == "0 : 00.00") ? 0 : intStartPos;
@@ -316,7 +316,8 @@ namespace RingTonEditor.RingTone
 	                {
 		                BinaryWriter bWriter = new BinaryWriter(wavFile);
 		                bWriter.Write(objWaveFile.Riff.RiffID);
-		                bWriter.Write(objWaveFile.Riff.RiffSize);
+		                // The RIFF size counts what follows it in the new file.
+		                bWriter.Write(4 + 8 + objWaveFile.Format.FmtSize + 8 + (intStopPos - intStartPos) * 2 + objWaveFile.RemainData.Size);
 		                bWriter.Write(objWaveFile.Riff.RiffFormat);
 		                                    
 		                bWriter.Write(objWaveFile.Format.FmtID);
@@ -332,9 +333,8 @@ namespace RingTonEditor.RingTone
 		                byte[] btSpare = new byte[objWaveFile.Format.FmtSize - 16];
 		                bWriter.Write(btSpare);
 		
-		                // The data size is two bytes per sample, counted from start to stop plus
-		                // one.
-		                uint fileSize = (uint)((intStopPos - intStartPos + 1) * 2);
+		                // The data size is two bytes for each sample written.
+		                uint fileSize = (uint)((intStopPos - intStartPos) * 2);
 		                bWriter.Write(objWaveFile.Data.DataID);
 		                bWriter.Write(fileSize);
 		
@@ -404,9 +404,9 @@ namespace RingTonEditor.RingTone
 	                try
 	                {
 		                inputFile.Position = objMP3File.Position(startPos);
-		                // The byte at totPosition is copied too, so the output ends one byte into
-		                // the stop frame.
-		                while (inputFile.Position <= totPosition)
+		                // The stop frame is copied whole, up to the next frame or the end of the file.
+		                long endPosition = stopPos + 1 < objMP3File.Length ? objMP3File.Position(stopPos + 1) : inputFile.Length;
+		                while (inputFile.Position < endPosition)
 			                outFile.WriteByte((byte)inputFile.ReadByte());
 	                }
 	                finally

@@ -805,26 +805,26 @@ namespace RingTonEditor.RingTone
                 {                    
                     short shortFrameRate = objAxMidifile.FrameRate;
                     short shortTicksPerFrame = objAxMidifile.TicksPerFrame;
-                    // SMPTE timing: unitTime is ticks per frame times the frame rate, scaled down
-                    // by 1000 twice. For example, 40 ticks per frame at 24 fps gives 40 * 24 /
-                    // 1000 / 1000 = 0.00096. A FrameRate matching none of the four branches leaves
+                    // SMPTE timing: a second has the frame rate times ticks per frame ticks, so
+                    // unitTime is one over that. For example, 40 ticks per frame at 24 fps gives
+                    // 1 / 960 ≈ 0.00104. A FrameRate matching none of the four branches leaves
                     // unitTime at its previous value.
                     if (shortFrameRate == -232)           //24 fps
                     {
-                        this.unitTime = shortTicksPerFrame * 24.0 / 1000.0 / 1000.0;
+                        this.unitTime = 1.0 / (shortTicksPerFrame * 24.0);
                     }
                     else if (shortFrameRate == -231)      //25 fps
                     {
-                        this.unitTime = shortTicksPerFrame * 25.0 / 1000.0 / 1000.0;
+                        this.unitTime = 1.0 / (shortTicksPerFrame * 25.0);
                     }
                     else if (shortFrameRate == -227)      //29.97 fps (drop frame)                    
                     {
                         // The drop-frame rate is computed with the whole number 29, not 29.97.
-                        this.unitTime = shortTicksPerFrame *29.0 / 1000.0 / 1000.0;
+                        this.unitTime = 1.0 / (shortTicksPerFrame *29.0);
                     }
                     else if (shortFrameRate == -226)      //30 fps (no drop frame)
                     {
-                        this.unitTime = shortTicksPerFrame *30.0 / 1000.0 / 1000.0;
+                        this.unitTime = 1.0 / (shortTicksPerFrame *30.0);
                     }
                 }
 
