@@ -169,7 +169,10 @@ namespace RingTonEditor.RingTone
 					    case FileType.WAV:
 						    strTmpFileName = "TTTT.wav";
 						    // The WAV cut reads from objWaveFile, already parsed when the file was
-						    // opened or last cut, so no backup copy is needed.
+						    // opened or last cut, so no backup copy is needed. An earlier output is
+						    // cleared, so a cut that writes nothing doesn't reload it.
+						    if ( File.Exists( ringtoneStoreMusicDir + strTmpFileName ) )
+							    File.Delete( ringtoneStoreMusicDir + strTmpFileName );
 						    if ( boolDeleteMusic )
 							    deleteWaveFile(ringtoneStoreMusicDir + strTmpFileName );
 						    else

@@ -407,6 +407,7 @@ namespace RingTonEditor.RingTone
             catch (Exception ex)
             {
                 Console.WriteLine("13 =" + ex.ToString());
+                chk = false;
                 Global.writeLog("checkMP3File(string strFileName) : " + ex.ToString());
             }
 
@@ -721,7 +722,7 @@ namespace RingTonEditor.RingTone
             bool chk = false;
 
             //創建數據流
-            FileStream filestream = new FileStream(srcFileName, FileMode.Open);
+            FileStream filestream = new FileStream(srcFileName, FileMode.Open, FileAccess.Read);
             BinaryReader reader = new BinaryReader(filestream);
 
             try
@@ -1091,7 +1092,8 @@ namespace RingTonEditor.RingTone
                     openFileDialog1.AddExtension = true;
                     openFileDialog1.CheckFileExists = true;
                     openFileDialog1.CheckPathExists = true;
-                    openFileDialog1.InitialDirectory = pathSoundFile;
+                    // After an open pathSoundFile is the file; the dialog starts in its folder.
+                    openFileDialog1.InitialDirectory = File.Exists(pathSoundFile) ? Path.GetDirectoryName(pathSoundFile) : pathSoundFile;
                     openFileDialog1.Filter = RingTonEditor.Global.Text_Filter_All_MP3_MIDI_WAV;
                     openFileDialog1.DefaultExt = "*.wav";
 
