@@ -28,7 +28,7 @@ namespace RingTonEditor.RingTone
                 if( intStartX == intEndX )
                     dblRetValue = 0;
                 else
-                    //[032] - This part of the code to verify the Start and Stop time are not set to default.
+                    //This part of the code to verify the Start and Stop time are not set to default.
                 if ( !boolIsPause && (txtBoxDuration.Text != string.Empty && txtBoxStartCut.Text != string.Empty && txtBoxStopCut.Text != string.Empty) )
                 {
                     // Times are read as "m : ss.ss", for example "1 : 05.50" gives 65.5 s.
@@ -62,9 +62,8 @@ namespace RingTonEditor.RingTone
                 if( txtBoxStartCut.Text == string.Empty || txtBoxStopCut.Text == string.Empty )
                     return;
 
-                double musicTimeLeftVal = musicTimeLeft();
                 //Set Cut range one seconds
-                if( musicTimeLeftVal < 1 )
+                if( musicTimeLeft() < 1 )
                 {
                     MessageBox.Show(Global.Text_MP3MinCut, Global.Text_Warning, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return;
@@ -337,9 +336,9 @@ namespace RingTonEditor.RingTone
 		                bWriter.Write(btSpare);
 		
 		                // The data size is two bytes for each sample written.
-		                uint fileSize = (uint)((intStopPos - intStartPos) * 2);
+		                uint dataSize = (uint)((intStopPos - intStartPos) * 2);
 		                bWriter.Write(objWaveFile.Data.DataID);
-		                bWriter.Write(fileSize);
+		                bWriter.Write(dataSize);
 		
 		                // The stop index itself is not written.
 		                for (int i = intStartPos; i < intStopPos; i++)
@@ -397,10 +396,8 @@ namespace RingTonEditor.RingTone
 				    stopPos  = objMP3File.Length - 1;
 
                 inputFile = objMP3File.getMP3FileStream(strInputFile); 
-                long totPosition = objMP3File.Position(stopPos);
-                
                 // Nothing is written unless the stop frame lies after the start frame.
-                if( totPosition > objMP3File.Position(startPos) )
+                if( objMP3File.Position(stopPos) > objMP3File.Position(startPos) )
                 {
 	                FileStream outFile = new FileStream(strOutputFile, FileMode.Create);
 	                
@@ -471,9 +468,9 @@ namespace RingTonEditor.RingTone
                                 objAxMidifile.MessageNumber = noteNo - msgCounter;
                                 if (midiTrack[trackNo].mMidiNote[noteNo].actualTime - bkTime > midiTrack[trackNo].mMidiNote[noteNo].actualTime - startCut)
                                 {
-                                    objAxMidifile.Message = (short) midiTrack[trackNo].mMidiNote[noteNo].byteMessage;
-                                    objAxMidifile.Data1 = (short) midiTrack[trackNo].mMidiNote[noteNo].byteData1;
-                                    objAxMidifile.Data2 = (short) midiTrack[trackNo].mMidiNote[noteNo].byteData2;
+                                    objAxMidifile.Message = midiTrack[trackNo].mMidiNote[noteNo].byteMessage;
+                                    objAxMidifile.Data1 = midiTrack[trackNo].mMidiNote[noteNo].byteData1;
+                                    objAxMidifile.Data2 = midiTrack[trackNo].mMidiNote[noteNo].byteData2;
                                     if (bkTime == midiTrack[trackNo].mMidiNote[noteNo].actualTime)
                                     {
                                         objAxMidifile.Time = 0;
@@ -495,9 +492,9 @@ namespace RingTonEditor.RingTone
                             {
                                 if (objAxMidifile.Time != 0)
                                 {
-                                    objAxMidifile.Message = (short) midiTrack[trackNo].mMidiNote[noteNo].byteMessage;
-                                    objAxMidifile.Data1 = (short) midiTrack[trackNo].mMidiNote[noteNo].byteData1;
-                                    objAxMidifile.Data2 = (short) midiTrack[trackNo].mMidiNote[noteNo].byteData2;
+                                    objAxMidifile.Message = midiTrack[trackNo].mMidiNote[noteNo].byteMessage;
+                                    objAxMidifile.Data1 = midiTrack[trackNo].mMidiNote[noteNo].byteData1;
+                                    objAxMidifile.Data2 = midiTrack[trackNo].mMidiNote[noteNo].byteData2;
                                     objAxMidifile.Time = 0;
                                     objAxMidifile.Action = 7;
                                 }

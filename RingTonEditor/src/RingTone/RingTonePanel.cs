@@ -450,7 +450,7 @@ namespace RingTonEditor.RingTone
       }
         #endregion
 
-        #region ReportStatus_Mad
+        #region ReportStatusMad
         /// <summary>
         /// Progress callback for MP3 decoding. It always returns true.
         /// </summary>
@@ -793,14 +793,14 @@ namespace RingTonEditor.RingTone
         {
             try
             {
-                if ((TimeFormatConstants)objAxMidifile.TimeFormat == TimeFormatConstants.TICKS_PER_QUARTER_NOTE)
+                if (objAxMidifile.TimeFormat == TimeFormatConstants.TICKS_PER_QUARTER_NOTE)
                 {
                     int intTempo = objAxMidifile.Tempo;
                     short shortTicksPerQuarterNote = objAxMidifile.TicksPerQuarterNote;
                     // Ticks-per-quarter timing: Tempo is divided by 1000 twice and by the ticks
                     // per quarter note, giving seconds per tick. For example, a tempo of 500000
                     // with 480 ticks per quarter gives 500000 / 1000 / 480 / 1000 ≈ 0.00104.
-                    this.unitTime = intTempo / 1000.0 / (double)shortTicksPerQuarterNote / 1000.0;
+                    this.unitTime = intTempo / 1000.0 / shortTicksPerQuarterNote / 1000.0;
                 }
                 else
                 {                    
