@@ -90,7 +90,7 @@ namespace RingTonEditor.RingTone
         private int intEndX;
 
         private Bitmap bitmapWaveCurve;
-        private Bitmap bitmapHightLight;
+        private Bitmap bitmapHighLight;
         private Bitmap timeLineImage;
         private Bitmap imgReplayBtn;
         private Bitmap imgNonReplayBtn;

@@ -195,7 +195,7 @@ namespace RingTonEditor.RingTone
                 }
             }
             bitmapWaveCurve = bitmap;
-            bitmapHightLight = null;
+            bitmapHighLight = null;
             boolHighLight = false;
             picBoxWave.Refresh();
         }
@@ -209,15 +209,15 @@ namespace RingTonEditor.RingTone
         {
             try
             {
-                if (boolHighLight && bitmapHightLight == null && bitmapWaveCurve != null)
+                if (boolHighLight && bitmapHighLight == null && bitmapWaveCurve != null)
                 {
                     Bitmap bitmap = new Bitmap(bitmapWaveCurve);
                     using (Graphics g = Graphics.FromImage(bitmap))
                     using (Brush brush = new SolidBrush(Color.FromArgb(96, Color.SkyBlue)))
                         g.FillRectangle(brush, Math.Min(intStartX, intEndX), 0, Math.Abs(intEndX - intStartX), bitmap.Height);
-                    bitmapHightLight = bitmap;
+                    bitmapHighLight = bitmap;
                 }
-                Bitmap image = bitmapHightLight ?? bitmapWaveCurve;
+                Bitmap image = bitmapHighLight ?? bitmapWaveCurve;
                 if (image != null)
                     e.Graphics.DrawImage(image, 0, 0);
 

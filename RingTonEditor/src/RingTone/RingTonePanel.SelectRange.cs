@@ -21,7 +21,7 @@ namespace RingTonEditor.RingTone
                 intEndX = Math.Max(intStartX, Math.Min(intEnd, picBoxWave.Width));
 
                 boolHighLight = true;
-                bitmapHightLight = null;
+                bitmapHighLight = null;
                 picBoxWave.Refresh();
                 boolHighLight = false;
 
@@ -51,7 +51,7 @@ namespace RingTonEditor.RingTone
 
             intStartX = intEndX = Math.Max(0, Math.Min(e.X, picBoxWave.Width));
             boolHighLight = true;
-            bitmapHightLight = null;
+            bitmapHighLight = null;
             picBoxWave.Refresh();
         }
 
@@ -61,7 +61,7 @@ namespace RingTonEditor.RingTone
                 return;
 
             intEndX = Math.Max(0, Math.Min(e.X, picBoxWave.Width));
-            bitmapHightLight = null;
+            bitmapHighLight = null;
             picBoxWave.Refresh();
         }
 

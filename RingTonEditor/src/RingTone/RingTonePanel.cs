@@ -193,7 +193,7 @@ namespace RingTonEditor.RingTone
             {
                 boolHighLight = false;
                 bitmapWaveCurve = null;
-                bitmapHightLight = null;                
+                bitmapHighLight = null;                
                 picBoxWave.Refresh();
             }
             catch (Exception ex)
@@ -908,7 +908,7 @@ namespace RingTonEditor.RingTone
                 this.intStartX = this.intEndX = 0;
 
                 this.boolHighLight = true;
-                this.bitmapHightLight = null;
+                this.bitmapHighLight = null;
                 
                 this.picBoxWave.Refresh();
                 
